@@ -1,0 +1,13 @@
+namespace GoogleMobileAds.Api {
+	/// <summary>
+	/// Screen edge or corner where a banner ad is anchored.
+	/// </summary>
+	public enum AdPosition {
+		Top = 0,
+		Bottom = 1,
+		TopLeft = 2,
+		TopRight = 3,
+		BottomLeft = 4,
+		BottomRight = 5,
+	}
+}

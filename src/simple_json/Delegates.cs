@@ -1,0 +1,14 @@
+namespace simple_json {
+	/// <summary>
+	/// Custom converters: exporters write a value to JSON, importers turn input into a value.
+	/// </summary>
+	internal delegate void ExporterFunc(object obj, JsonWriter writer);
+
+	public delegate void ExporterFunc<T>(T obj, JsonWriter writer);
+
+	internal delegate object ImporterFunc(object input);
+
+	public delegate TValue ImporterFunc<TJson, TValue>(TJson input);
+
+	public delegate IJsonWrapper WrapperFactory();
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+using SimpleJSON;
+using UnityEngine.UI;
+using RTL;
+using Helpers;
+using Everyplay;
+using Parse;
+using Everyplay;
+using UnityEngine.SocialPlatforms;
+using Facebook.MiniJSON;
+using GoogleMobileAds.Api;
+using Cardboard;
+
+public class touristic_begin : touristic_base {
+
+	public touristic_begin():base()
+	{}
+
+	public override void on_start()
+	{
+		Rollbar.get_instance().init("com.elravex.touristic","YOUR_ROLLBAR_ACCESS_TOKEN","production");
+
+		GoogleConversionTrackingUtils.report_with_conversion_id("YOUR_CONVERSION_ID", "YOUR_CONVERSION_LABEL", "1.00", false); 
+		// An empty auth_type means the user has never signed in, so the opening scene is shown
+		// instead of Parse init.
+		if(Core.get_instance().storable.auth_type == string.Empty){
+			Router.get_instance().nagivate("touristic_opening");
+		}else{
+			Router.get_instance().nagivate("parse_init");
+		}
+	}
+
+}
