@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using simple_json;
+using LitJson;
 
 /// <summary>
 /// Filled from the version file's JSON. An upgrade is needed when the running number is below

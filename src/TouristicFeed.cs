@@ -3,7 +3,6 @@ using Parse;
 using System.Threading.Tasks;
 using System;
 using System.Collections.Generic;
-using Facebook.Unity;
 using System.Linq;
 
 /// <summary>

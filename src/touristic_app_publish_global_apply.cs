@@ -1,15 +1,8 @@
 using Parse;
 
 using UnityEngine;
-using SimpleJSON;
 using UnityEngine.UI;
-using RTL;
-using Helpers;
-using Everyplay;
 using Parse;
-using Everyplay;
-using UnityEngine.SocialPlatforms;
-using Facebook.MiniJSON;
 using GoogleMobileAds.Api;
 using System;
 

@@ -1,15 +1,7 @@
 using UnityEngine;
-using SimpleJSON;
 using UnityEngine.UI;
-using RTL;
-using Helpers;
-using Everyplay;
 using Parse;
-using Everyplay;
-using UnityEngine.SocialPlatforms;
-using Facebook.MiniJSON;
 using GoogleMobileAds.Api;
-using Cardboard;
 
 public class touristic_app_publish_prompt : touristic_base {
 

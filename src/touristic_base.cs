@@ -3,20 +3,12 @@ using Parse;
 using UnityEngine;
 using System.IO;
 using System.Linq;
-using SimpleJSON;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using RTL;
-using Helpers;
-using Everyplay;
 using Parse;
-using Everyplay;
-using UnityEngine.SocialPlatforms;
-using Facebook.MiniJSON;
 using GoogleMobileAds.Api;
 using System.Collections.Generic;
 using System;
-using Cardboard;
 
 public class touristic_base : parse_base {
 

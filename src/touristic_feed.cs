@@ -1,17 +1,9 @@
 using UnityEngine;
 using System.Linq;
-using SimpleJSON;
 using UnityEngine.UI;
-using RTL;
-using Helpers;
-using Everyplay;
 using Parse;
-using Everyplay;
-using UnityEngine.SocialPlatforms;
-using Facebook.MiniJSON;
 using GoogleMobileAds.Api;
 using System;
-using Cardboard;
 
 using GoogleMobileAds.Api;
 

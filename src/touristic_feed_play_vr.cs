@@ -1,16 +1,8 @@
 using UnityEngine;
 using System.Linq;
-using SimpleJSON;
 using UnityEngine.UI;
-using RTL;
-using Helpers;
-using Everyplay;
 using Parse;
-using Everyplay;
-using UnityEngine.SocialPlatforms;
-using Facebook.MiniJSON;
 using GoogleMobileAds.Api;
-using Cardboard;
 
 public class touristic_feed_play_vr : touristic_base {
 

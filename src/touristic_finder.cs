@@ -1,5 +1,4 @@
 using UnityEngine;
-using InstanceHolder;
 
 /// <summary>
 /// Screen for browsing device folders and picking png, jpg or jpeg files; subclasses add the upload

@@ -52,7 +52,7 @@ public class touristic_information_add_apply : touristic_base
 	{
 		string name = Path.GetFileName (active_path);
 		string url = parse_file.Url.ToString ();
-		TouristicInformation ti = new TouristicInformation ();
+		TouristicInformation ti = new TouristicInformation { name = name, url = url, file = parse_file };
 		// On success this re-enters apply for the next path; on failure the remaining paths stay
 		// queued.
 		ti.SaveAsync ().ContinueWith (t => {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using InstanceHolder;
 
 /// <summary>
 /// Lists the loaded information images and records the one the user selects as active.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using InstanceHolder;
 
 /// <summary>
 /// Lists the app's panoramas; choosing one opens the scene editor through the scene edit-apply
@@ -26,7 +25,7 @@ public class touristic_panorama_edit : touristic_base
 			TouristicPanorama tp = (d as GameObject).GetInstance<TouristicPanorama>();
 			Debug.Log("TouristicPanorama:" + tp);
 			Debug.Log("TouristicPanorama.active:" + TouristicPanorama.active);
-			Router.get_instance().nagivate("touristic_scene_edit_apply");
+			Router.get_instance().nagivate("touristic_panorama_edit_apply");
 		});
 	}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using InstanceHolder;
 
 /// <summary>
 /// Scene editor for the active panorama: rename, make it the root scene, and open VR edit or play.
@@ -76,10 +75,10 @@ public class touristic_scene_edit : touristic_base
 			Router.get_instance().nagivate("touristic_scene_edit_vr");
 		});
 		EventManager.get_instance().add_callback("on_scene_play_vr",(object d) => {
-			Router.get_instance().nagivate("touristic_scene_play_vr");
+			Router.get_instance().nagivate("touristic_scene_preview_vr");
 		});
 		EventManager.get_instance().add_callback("on_scene_vr_back",(object d) => {
-			Router.get_instance().nagivate("touristic_scene_edit_apply");
+			Router.get_instance().nagivate("touristic_panorama_edit_apply");
 		});
 	}
 

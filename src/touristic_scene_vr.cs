@@ -86,6 +86,7 @@ public class touristic_scene_vr : cardboard_base {
 
 		check_image_loaded ();
 		update_list ();
+		on_update_head_reset ();
 
 		if (feed_dirty) {
 			update_feeds ();
@@ -361,7 +362,7 @@ public class touristic_scene_vr : cardboard_base {
 		}
 
 		for (int i = from_index; i < to_index; i++) {
-			TouristicFeed.instances[i].create_go (i, feed_count);
+			feed_objects.Add (TouristicFeed.instances[i].create_go (i, feed_count));
 		}
 		if (need_fetching) {
 			// Fetches when the window runs past the loaded items; the redraw happens on a later

@@ -1,3 +1,5 @@
+using LitJson;
+
 namespace simple_json {
 	/// <summary>
 	/// Custom converters: exporters write a value to JSON, importers turn input into a value.

@@ -1,4 +1,5 @@
 using System.Collections;
+using LitJson;
 
 namespace simple_json {
 	/// <summary>
