@@ -19,6 +19,6 @@ public class touristic_information_edit_apply : touristic_base
 
 	public void apply()
 	{
-		sync_information_list(sync_all_local_storages);
+		sync_information_list(()=>sync_all_local_storages());
 	}
 }
