@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Parse;
@@ -21,8 +23,7 @@ public abstract class AppTest : IDisposable
 	protected AppTest()
 	{
 		UnityHost.reset();
-		reset_statics(typeof(touristic_base).Assembly);
-		reset_statics(typeof(ParseObject).Assembly);
+		reset_statics();
 		ParseStore.clear();
 		data_path = Path.Combine(Path.GetTempPath(), "touristic_tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(data_path);
@@ -36,24 +37,35 @@ public abstract class AppTest : IDisposable
 		UnityHost.reset();
 	}
 
+	static Dictionary<FieldInfo, object> initial_statics;
+
 	/// <summary>
-	/// Every static field back to its initial value: cleared, then the type's initializer run again.
+	/// Every static field of the app and the stand-ins (but the engine's) back to its value when the first
+	/// test began; collections are copied, so what a test adds to them is gone.
 	/// </summary>
-	static void reset_statics(Assembly assembly)
+	static void reset_statics()
 	{
-		foreach(Type type in assembly.GetTypes()) {
-			if(type.IsGenericTypeDefinition || type.Namespace != null && type.Namespace.StartsWith("UnityEngine")) {
-				continue;
-			}
-			foreach(FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-				if(!field.IsLiteral) {
-					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+		if(initial_statics == null) {
+			initial_statics = new Dictionary<FieldInfo, object>();
+			foreach(Type type in typeof(touristic_base).Assembly.GetTypes().Concat(typeof(ParseObject).Assembly.GetTypes())) {
+				if(type.IsGenericTypeDefinition || type.Namespace != null && type.Namespace.StartsWith("UnityEngine")) {
+					continue;
+				}
+				foreach(FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if(!field.IsLiteral && !field.IsInitOnly) {
+						initial_statics[field] = copy(field.GetValue(null));
+					}
 				}
 			}
-			if(type.TypeInitializer != null) {
-				type.TypeInitializer.Invoke(null, null);
-			}
 		}
+		foreach(var pair in initial_statics) {
+			pair.Key.SetValue(null, copy(pair.Value));
+		}
+	}
+
+	static object copy(object value)
+	{
+		return value is ICollection && !(value is Array) ? Activator.CreateInstance(value.GetType(), value) : value;
 	}
 
 	/// <summary>
