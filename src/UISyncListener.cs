@@ -111,7 +111,7 @@ public class UISyncListener : MonoBehaviour {
 	}
 
 
-	void set_from_ui() {
+	void set_from_ui(bool propagate = true) {
 		if(toggle != null) {
 			EvalUtils.set(body, toggle.isOn);
 		}
@@ -126,7 +126,9 @@ public class UISyncListener : MonoBehaviour {
 
 		// After writing, every other widget re-reads its path, so widgets bound to the same path
 		// show the new value. The sender is skipped.
-		propergate();
+		if(propagate) {
+			propergate();
+		}
 	}
 
 	void propergate() {
@@ -140,12 +142,17 @@ public class UISyncListener : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Writes every active widget's current state back into the data.
+	/// Writes every active widget's current state back into the data, then refreshes them all, so
+	/// no widget is refreshed over before it has written.
 	/// </summary>
 	public static void refill() {
 		foreach(UISyncListener listener in active_listeners) {
-			listener.set_from_ui();
+			listener.set_from_ui(false);
 		}
+		foreach(UISyncListener listener in active_listeners) {
+			listener.on_sync_to_value();
+		}
+		EventManager.get_instance().execute("on_propergate", null);
 	}
 
 }
