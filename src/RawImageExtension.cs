@@ -9,12 +9,13 @@ public static class RawImageExtension {
   public static void load_from_url(this RawImage rawimage, string url) {
     RawImageLoadFromUrl target = rawimage.gameObject.GetComponent<RawImageLoadFromUrl>();
     if(target != null) {
-      if(target.url == url) {
-        return;
+      if(target.url != url) {
+        MonoBehaviour.Destroy(target);
+        rawimage.gameObject.AddComponent<RawImageLoadFromUrl>().url = url;
       }
-      MonoBehaviour.Destroy(target);
+    } else {      
+      RawImageLoadFromUrl loader = rawimage.gameObject.AddComponent<RawImageLoadFromUrl>();
+      loader.url = url;
     }
-    RawImageLoadFromUrl loader = rawimage.gameObject.AddComponent<RawImageLoadFromUrl>();
-    loader.url = url;
   }
 }
