@@ -104,10 +104,8 @@ public class TouristicFeed : ParseModel {
 							panorama_fetched = true;
 							Debug.Log ("panorama_fetched");
 							if ( TouristicPanorama.active == null ) {
-								// This reads TouristicApp.active, not the app fetched above. It
-								// only finds the root panorama when active already points at this
-								// feed's app.
-								var root_panorama = TouristicPanorama.instances.FirstOrDefault(p=>p.Is( TouristicApp.active.root_panorama));
+								// The root panorama of the app fetched above, whichever app is active.
+								var root_panorama = TouristicPanorama.instances.FirstOrDefault(p=>p.Is( TouristicApp.instances.Last(a=>a.Is(app)).root_panorama));
 								if ( root_panorama != null ) TouristicPanorama.active = root_panorama;
 							}
 						}
