@@ -34,7 +34,7 @@ public class HttpTask {
 	}
 
 	static string download(string url, string file_path) {
-		HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
+		WebRequest request = WebRequest.Create(url);
 		WebResponse response = request.GetResponse();
 		Stream data = response.GetResponseStream();
 
