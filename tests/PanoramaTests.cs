@@ -51,11 +51,15 @@ public class PanoramaTests : AppTest
 		image("photos/c.jpeg");
 		File.WriteAllText(Path.Combine(folder, "notes.txt"), "x");
 		string inner = image("photos/sub/d.png");
-		Core.get_instance().storable.current_finder_path = folder;
+		Core.get_instance().storable.current_finder_path = Path.Combine(folder, "gone");
 		Application.LoadLevel("touristic_panorama_finder");
 		var list = build_finder_list();
 		run_frames(3);
 		var all = rows(list);
+		Assert.Equal("..", text(Assert.Single(all), "name_text"));
+		tap("on_finder_item_do", kid(all[0], "on_finder_item_do"));
+		run_frames(3);
+		all = rows(list);
 		Assert.Equal(new[] { "..", "a.JPG", "b.png", "c.jpeg", "sub" }, all.Select(r => text(r, "name_text")));
 		Assert.False(kid(all[1], "on_finder_item_do").activeSelf);
 		Assert.True(kid(all[1], "on_finder_item_toggle").activeSelf);
