@@ -260,11 +260,7 @@ public class SceneTests : AppTest
 		run_frames(3);
 		Assert.True(hud.activeSelf);
 		run_until(() => !hud.activeSelf);
-		foreach(Transform screen in root.transform) {
-			if(screen.GetComponent<Renderer>() != null) {
-				Assert.Equal(64, screen.GetComponent<Renderer>().material.mainTexture.width);
-			}
-		}
+		Assert.Equal(new[] { 64, 64 }, root.transform.Cast<Transform>().Select(t => t.renderer).Where(r => r != null).Select(r => r.material.mainTexture.width));
 		Func<string, int> placed = name => root.transform.Cast<Transform>().Count(t => t.name == name && t.gameObject != null);
 		Assert.Equal(1, placed("on_link_pressed"));
 		Assert.Same(TouristicLink.instances[0], held<TouristicLink>("on_link_pressed"));
@@ -311,7 +307,7 @@ public class SceneTests : AppTest
 		EventManager.get_instance().add_callback("on_look", d => fired = d);
 		head = build("Head");
 		var position = CardboardUtils.uv_to_spherical(500f, 0.25f, 0.4f);
-		var button = FocusButtonUtil.create_generic_button(position, 0.2f, 70f, "Textures/filtered/icons/icon_hotspot",
+		var button = FocusButtonUtil.create_generic_button(position, 0.5f, 70f, "Textures/filtered/icons/icon_hotspot",
 			Vector3.one, "on_look", "Look", 20, null, string.Empty, "instance");
 		Assert.Equal("instance", button.GetInstance<string>());
 		var centre = FocusButtonUtil.create_focus_button(-position, null, 1f, 70f, "Models/screens/sphere", true, null, null, false);
@@ -319,7 +315,7 @@ public class SceneTests : AppTest
 		head.transform.rotation = Quaternion.LookRotation(-position);
 		run_frames(2);
 		Assert.False(centre.renderer.enabled);
-		run_frames(60);
+		run_frames(120);
 		Assert.Null(fired);
 
 		head.transform.rotation = Quaternion.LookRotation(position);
