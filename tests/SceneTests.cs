@@ -76,7 +76,7 @@ public class SceneTests : AppTest
 	}
 
 	[Fact]
-	public void the_scene_editor_saves_the_name_and_makes_the_panorama_the_root_once()
+	public void the_scene_editor_saves_the_name_and_hides_the_root_button_once_the_panorama_is_root()
 	{
 		var p = tour();
 		load_scene_edit();
@@ -98,11 +98,11 @@ public class SceneTests : AppTest
 		load_scene_edit();
 		Assert.True(GameObject.Find("on_root_panorama").activeSelf);
 
-		foreach(var go in new[] { ("on_back", "touristic_app_edit"), ("on_scene_edit_vr", "touristic_scene_edit_vr"),
+		foreach(var route in new[] { ("on_back", "touristic_app_edit"), ("on_scene_edit_vr", "touristic_scene_edit_vr"),
 			("on_scene_play_vr", "touristic_scene_preview_vr"), ("on_scene_vr_back", "touristic_panorama_edit_apply") }) {
 			load_scene_edit();
-			tap(go.Item1);
-			Assert.Equal(go.Item2, Application.loadedLevelName);
+			tap(route.Item1);
+			Assert.Equal(route.Item2, Application.loadedLevelName);
 		}
 	}
 
