@@ -1,13 +1,12 @@
-using UnityEngine;
+using GoogleMobileAds.Api;
 
 /// <summary>
-/// Reports an install conversion to AdWords. The ad service stand-in tracks no conversions, so the
-/// report is logged.
+/// Reports an install conversion to AdWords through the ad service.
 /// </summary>
 public static class GoogleConversionTrackingUtils {
 
 	public static void report_with_conversion_id(string conversion_id, string label, string value, bool repeatable)
 	{
-		Debug.Log("conversion " + conversion_id + " " + label + " " + value + (repeatable ? " repeatable" : string.Empty));
+		ConversionTracking.Report(conversion_id, label, value, repeatable);
 	}
 }

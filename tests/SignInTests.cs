@@ -51,15 +51,9 @@ public class SignInTests : AppTest
 	public void begin_initialises_rollbar_with_the_apps_token_and_environment_and_reports_the_conversion()
 	{
 		using var http = listen();
-		var log = new StringWriter();
-		var stdout = Console.Out;
-		Console.SetOut(log);
-		try {
-			load("touristic_begin");
-		} finally {
-			Console.SetOut(stdout);
-		}
-		Assert.Contains("conversion YOUR_CONVERSION_ID YOUR_CONVERSION_LABEL 1.00", log.ToString());
+		GoogleMobileAds.Api.ConversionTracking.reported.Clear();
+		load("touristic_begin");
+		Assert.Equal("YOUR_CONVERSION_ID YOUR_CONVERSION_LABEL 1.00", Assert.Single(GoogleMobileAds.Api.ConversionTracking.reported));
 		Rollbar.get_instance().report_message("hello", "info");
 		string body = next_received();
 		Assert.Contains("\"access_token\":\"YOUR_ROLLBAR_ACCESS_TOKEN\"", body);

@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK (the ad service): it shows no ad. A banner records
 // whether it was loaded and destroyed (BannerView.shown lists the loaded, live ones); an
-// interstitial never has an ad to show.
+// interstitial never has an ad to show; conversion reports are only recorded.
 // Compiled with src/ (it completes src/GoogleMobileAds/Api, which holds AdPosition and Gender).
 using System;
 using System.Collections.Generic;
@@ -51,5 +51,14 @@ namespace GoogleMobileAds.Api {
 		public bool IsLoaded() { return false; }
 		public void Show() { }
 		public void Destroy() { }
+	}
+
+	public static class ConversionTracking {
+		// Host hook: each report as "id label value", with " repeatable" when it may repeat.
+		public static readonly List<string> reported = new List<string>();
+
+		public static void Report(string conversion_id, string label, string value, bool repeatable) {
+			lock (reported) reported.Add(conversion_id + " " + label + " " + value + (repeatable ? " repeatable" : ""));
+		}
 	}
 }
