@@ -159,9 +159,24 @@ public abstract class AppTest : IDisposable
 		return result;
 	}
 
-	protected static string text(GameObject row, string child)
+	protected static GameObject child(GameObject row, string name)
 	{
-		return row.transform.FindChild(child).GetComponent<Text>().text;
+		return row.transform.FindChild(name).gameObject;
+	}
+
+	protected static string text(GameObject row, string name)
+	{
+		return child(row, name).GetComponent<Text>().text;
+	}
+
+	/// <summary>
+	/// A widget whose UIEventListener fires its events.
+	/// </summary>
+	protected static T widget<T>(string name) where T : Component
+	{
+		var go = build(name);
+		go.AddComponent<UIEventListener>();
+		return go.AddComponent<T>();
 	}
 
 	/// <summary>

@@ -16,13 +16,6 @@ public class ComponentTests : AppTest
 	[DllImport("opencvforunity")]
 	static extern int opencvforunity_live_count();
 
-	static T widget<T>(string name) where T : Component
-	{
-		var go = build(name);
-		go.AddComponent<UIEventListener>();
-		return go.AddComponent<T>();
-	}
-
 	string url(string name, int width = 64, int height = 32)
 	{
 		return new Uri(image(name, width, height)).AbsoluteUri;

@@ -38,21 +38,9 @@ public class DashboardTests : AppTest
 		return list;
 	}
 
-	static GameObject child(GameObject row, string name)
-	{
-		return row.transform.FindChild(name).gameObject;
-	}
-
 	static ParseObject stored(ParseModel model)
 	{
 		return ParseObject.GetQuery(model.GetType().Name).GetAsync(model.parse_object.ObjectId).Result;
-	}
-
-	static InputField field(string name)
-	{
-		var input = build<InputField>(name);
-		input.gameObject.AddComponent<UIEventListener>();
-		return input;
 	}
 
 	[Fact]
@@ -145,8 +133,8 @@ public class DashboardTests : AppTest
 		tour("Kyoto");
 		dashboard();
 		tap("on_app_add");
-		var name = field("on_new_app_name_inputfield");
-		var description = field("on_new_app_description_inputfield");
+		var name = widget<InputField>("on_new_app_name_inputfield");
+		var description = widget<InputField>("on_new_app_description_inputfield");
 		run_frames(2);
 		Assert.Equal("My Tour " + DateTime.Now.ToString("yyyy-MM-dd"), name.text);
 		name.text = "Nara";
@@ -169,8 +157,8 @@ public class DashboardTests : AppTest
 		save(new TouristicPanorama { app = app.parse_object, name = "second" });
 		tap("on_app_edit", child(rows(dashboard())[0], "on_app_edit"));
 		run_until(() => Application.loadedLevelName == "touristic_app_edit");
-		var name = field("on_app_name_inputfield");
-		var description = field("on_app_description_inputfield");
+		var name = widget<InputField>("on_app_name_inputfield");
+		var description = widget<InputField>("on_app_description_inputfield");
 		var list = build_list("panorama_list", "on_panorama_edit");
 		run_frames(2);
 		Assert.Equal("Kyoto", name.text);

@@ -15,11 +15,6 @@ public class PanoramaTests : AppTest
 		return list;
 	}
 
-	static GameObject kid(GameObject row, string name)
-	{
-		return row.transform.FindChild(name).gameObject;
-	}
-
 	void sign_in_with_app()
 	{
 		sign_in();
@@ -57,30 +52,30 @@ public class PanoramaTests : AppTest
 		run_frames(3);
 		var all = rows(list);
 		Assert.Equal("..", text(Assert.Single(all), "name_text"));
-		tap("on_finder_item_do", kid(all[0], "on_finder_item_do"));
+		tap("on_finder_item_do", child(all[0], "on_finder_item_do"));
 		run_frames(3);
 		all = rows(list);
 		Assert.Equal(new[] { "..", "a.JPG", "b.png", "c.jpeg", "sub" }, all.Select(r => text(r, "name_text")));
-		Assert.False(kid(all[1], "on_finder_item_do").activeSelf);
-		Assert.True(kid(all[1], "on_finder_item_toggle").activeSelf);
-		Assert.True(kid(all[4], "on_finder_item_do").activeSelf);
-		Assert.False(kid(all[4], "on_finder_item_toggle").activeSelf);
+		Assert.False(child(all[1], "on_finder_item_do").activeSelf);
+		Assert.True(child(all[1], "on_finder_item_toggle").activeSelf);
+		Assert.True(child(all[4], "on_finder_item_do").activeSelf);
+		Assert.False(child(all[4], "on_finder_item_toggle").activeSelf);
 
-		kid(all[1], "on_finder_item_toggle").GetComponent<Toggle>().isOn = true;
-		tap("on_finder_item_toggle", kid(all[1], "on_finder_item_toggle"));
-		tap("on_finder_item_do", kid(all[4], "on_finder_item_do"));
+		child(all[1], "on_finder_item_toggle").GetComponent<Toggle>().isOn = true;
+		tap("on_finder_item_toggle", child(all[1], "on_finder_item_toggle"));
+		tap("on_finder_item_do", child(all[4], "on_finder_item_do"));
 		run_frames(3);
 		all = rows(list);
 		Assert.Equal(new[] { "..", "d.png" }, all.Select(r => text(r, "name_text")));
-		tap("on_finder_item_do", kid(all[0], "on_finder_item_do"));
+		tap("on_finder_item_do", child(all[0], "on_finder_item_do"));
 		run_frames(3);
-		var toggle = kid(rows(list)[1], "on_finder_item_toggle");
+		var toggle = child(rows(list)[1], "on_finder_item_toggle");
 		Assert.True(toggle.GetComponent<Toggle>().isOn);
 		toggle.GetComponent<Toggle>().isOn = false;
 		tap("on_finder_item_toggle", toggle);
 		Assert.Empty(TouristicFinder.active_pathes);
 
-		tap("on_finder_item_do", kid(rows(list)[4], "on_finder_item_do"));
+		tap("on_finder_item_do", child(rows(list)[4], "on_finder_item_do"));
 		tap("on_finder_upload");
 		Assert.Equal("touristic_panorama_add_apply", Application.loadedLevelName);
 		Assert.Equal(Path.GetDirectoryName(inner), CoreStorable.load().current_finder_path);
@@ -164,7 +159,7 @@ public class PanoramaTests : AppTest
 		Application.LoadLevel("touristic_panorama_edit");
 		var list = build_list("panorama_list", "on_panorama_select");
 		run_frames(2);
-		tap("on_panorama_select", kid(Assert.Single(rows(list)), "on_panorama_select"));
+		tap("on_panorama_select", child(Assert.Single(rows(list)), "on_panorama_select"));
 		Assert.Equal("touristic_panorama_edit_apply", Application.loadedLevelName);
 		load("touristic_panorama_edit");
 		tap("on_panorama_add");
@@ -183,7 +178,7 @@ public class PanoramaTests : AppTest
 		Assert.Equal("touristic_information_finder", Application.loadedLevelName);
 		var finder = build_finder_list();
 		run_frames(3);
-		var toggle = kid(rows(finder)[1], "on_finder_item_toggle");
+		var toggle = child(rows(finder)[1], "on_finder_item_toggle");
 		toggle.GetComponent<Toggle>().isOn = true;
 		tap("on_finder_item_toggle", toggle);
 		tap("on_finder_upload");
@@ -196,7 +191,7 @@ public class PanoramaTests : AppTest
 		Assert.Equal(saved.Get<ParseFile>("file").Url.ToString(), saved.Get<string>("url"));
 		var row = Assert.Single(rows(list));
 		Assert.Equal("x.png", text(row, "name_text"));
-		tap("on_information_select", kid(row, "on_information_select"));
+		tap("on_information_select", child(row, "on_information_select"));
 		Assert.Same(TouristicInformation.instances[0], TouristicInformation.active);
 		Assert.True(File.Exists(TouristicInformation.active.local_cache_file_path()));
 	}
