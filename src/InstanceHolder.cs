@@ -3,12 +3,14 @@ using System.Reflection;
 
 /// <summary>
 /// Holds the model a GameObject shows. While fill_ui, the GameObject is filled each frame from the
-/// model's UI object (get_ui_instance() where the model has one, else the model itself).
+/// model's UI object (get_ui_instance() where the model has one, else the model itself); a new
+/// holder draws it once even when another row has already cleared its dirty flag.
 /// </summary>
 public class InstanceHolder : MonoBehaviour {
 
 	public object instance;
 	public bool fill_ui;
+	private bool drawn;
 
 	void Update()
 	{
@@ -18,6 +20,10 @@ public class InstanceHolder : MonoBehaviour {
 		MethodInfo get_ui = instance.GetType().GetMethod("get_ui_instance", new System.Type[0]);
 		object ui = get_ui != null ? get_ui.Invoke(instance, null) : instance;
 		if(ui != null){
+			if(!drawn && ui is InstanceUI){
+				(ui as InstanceUI).set_dirty();
+			}
+			drawn = true;
 			gameObject.FillUIWithInstance(ui);
 		}
 	}

@@ -7,7 +7,8 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 
 /// <summary>
-/// Sends messages to Rollbar's item API, off the main thread. Errors are only logged.
+/// Sends messages to Rollbar's item API, off the main thread. Errors are only logged. A message
+/// reported before init is held, and sent once init has given the token and environment.
 /// </summary>
 public class Rollbar {
 
@@ -21,6 +22,7 @@ public class Rollbar {
 
 	private string access_token = string.Empty;
 	private string environment = string.Empty;
+	private List<string[]> pending = new List<string[]>();
 
 	public static Rollbar get_instance()
 	{
@@ -37,10 +39,19 @@ public class Rollbar {
 	{
 		this.access_token = access_token;
 		this.environment = environment;
+		List<string[]> held = pending ?? new List<string[]>();
+		pending = null;
+		foreach(string[] message in held){
+			report_message(message[0], message[1]);
+		}
 	}
 
 	public Task report_message(string message, string level)
 	{
+		if(pending != null){
+			pending.Add(new string[]{ message, level });
+			return Task.CompletedTask;
+		}
 		var item = new Dictionary<string, object>{
 			{"access_token", access_token},
 			{"data", new Dictionary<string, object>{

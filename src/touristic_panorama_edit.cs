@@ -19,10 +19,9 @@ public class touristic_panorama_edit : touristic_base
 		EventManager.get_instance().add_callback("on_panorama_add",(object d) => {
 			Router.get_instance().nagivate("touristic_panorama_select_chooser");
 		});
-		// The row instance is only logged, not assigned here; scene editing uses whatever panorama
-		// is already active.
 		EventManager.get_instance().add_callback("on_panorama_select",(object d) => {
 			TouristicPanorama tp = (d as GameObject).GetInstance<TouristicPanorama>();
+			TouristicPanorama.active = tp;
 			Debug.Log("TouristicPanorama:" + tp);
 			Debug.Log("TouristicPanorama.active:" + TouristicPanorama.active);
 			Router.get_instance().nagivate("touristic_panorama_edit_apply");

@@ -112,6 +112,7 @@ public class DashboardTests : AppTest
 			Everyplay.ready = false;
 			list = dashboard(false);
 			Assert.Equal(2, rows(list).Count);
+			Assert.Equal("Kyoto", text(rows(list)[1], "name_text"));
 			Assert.Null(GameObject.Find("on_everyplay_recording_start") ?? GameObject.Find("on_everyplay_recording_stop"));
 			tap(name, child(rows(list)[1], name));
 			Assert.True(TouristicApp.active.Is(kyoto.parse_object));

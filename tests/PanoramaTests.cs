@@ -159,8 +159,12 @@ public class PanoramaTests : AppTest
 		Application.LoadLevel("touristic_panorama_edit");
 		var list = build_list("panorama_list", "on_panorama_select");
 		run_frames(2);
-		tap("on_panorama_select", child(Assert.Single(rows(list)), "on_panorama_select"));
+		var row = Assert.Single(rows(list));
+		var tapped = row.GetInstance<TouristicPanorama>();
+		tap("on_panorama_select", child(row, "on_panorama_select"));
 		Assert.Equal("touristic_panorama_edit_apply", Application.loadedLevelName);
+		wait_level("touristic_scene_edit");
+		Assert.True(tapped.parse_object.Is(TouristicPanorama.active));
 		load("touristic_panorama_edit");
 		tap("on_panorama_add");
 		Assert.Equal("touristic_panorama_select_chooser", Application.loadedLevelName);

@@ -118,12 +118,12 @@ public class SignInTests : AppTest
 	[Fact]
 	public void stored_settings_come_back_hidden_and_a_damaged_file_is_replaced_and_reported()
 	{
-		var storable = Core.get_instance().storable;
+		var storable = CoreStorable.load();
 		storable.auth_type = "facebook";
 		storable.current_finder_path = "/sdcard/Pictures";
 		storable.feed_everyplay_enabled = true;
 		storable.get_user().name = "Somebody";
-		Core.get_instance().save_storable();
+		storable.save();
 		var loaded = CoreStorable.load();
 		Assert.Equal("facebook", loaded.auth_type);
 		Assert.Equal("/sdcard/Pictures", loaded.current_finder_path);
@@ -135,13 +135,15 @@ public class SignInTests : AppTest
 
 		using var http = listen();
 		File.WriteAllText(path, File.ReadAllText(path).Substring(4) + "AAAA");
-		loaded = CoreStorable.load();
+		load("touristic_begin");
+		loaded = Core.get_instance().storable;
 		Assert.Equal(string.Empty, loaded.auth_type);
 		Assert.Equal("/sdcard/Download", loaded.current_finder_path);
 		Assert.Contains("/sdcard/Download", encrypt_manager.get_instance().decrypt(File.ReadAllText(path)));
 		string body = next_received();
 		Assert.Contains("Loading failed.", body);
 		Assert.Contains("\"level\":\"error\"", body);
+		Assert.Contains("\"access_token\":\"YOUR_ROLLBAR_ACCESS_TOKEN\"", body);
 	}
 
 	[Fact]
@@ -207,6 +209,7 @@ public class SignInTests : AppTest
 	public void feedback_sends_the_text_to_rollbar_and_shows_it_a_second_later()
 	{
 		using var http = listen();
+		load("touristic_begin");
 		Application.LoadLevel("touristic_feedback");
 		var loading = build("loading");
 		var button = build("on_feedback_send");
