@@ -27,7 +27,9 @@ public class ActionFromUrl : MonoBehaviour {
 
   void Update() {
     if(TimeUtils.elapsed_in_milliseconds(start_time) > timeout) {
-      action(null);
+      if(action != null) {
+        action(null);
+      }
       Destroy(this.gameObject);
     }
   }

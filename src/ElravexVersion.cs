@@ -54,9 +54,10 @@ public class ElravexVersion {
 			}
 			
 			try {
-				ElravexVersion.active = JsonFill.create<ElravexVersion>(t.Result);
-				ElravexVersion.active.action = action;
-				ElravexVersion.active.check(current);	
+				ElravexVersion version = JsonFill.create<ElravexVersion>(t.Result);
+				version.action = action;
+				version.check(current);
+				ElravexVersion.active = version;
 			} catch(JsonException) {
 				Debug.Log( "Excepted");
 			}

@@ -43,7 +43,7 @@ public class HttpTask {
 		byte[] buffer = new byte[4096];
 
 		using(Stream input = response.GetResponseStream()) {
-			using(Stream output = File.OpenWrite(file_path))
+			using(Stream output = File.Create(file_path))
 			{
 				int count;
 				do

@@ -112,7 +112,7 @@ public class TouristicFeed : ParseModel {
 					);
 
 				}
-			).ContinueWith(
+			).Unwrap().ContinueWith(
 				t => {
 					return TouristicLink.get_list (
 						app, 
@@ -123,7 +123,7 @@ public class TouristicFeed : ParseModel {
 						}
 					);
 				}
-			).ContinueWith(
+			).Unwrap().ContinueWith(
 				t => {
 					return TouristicHotspot.get_list (
 						app, 
@@ -134,7 +134,7 @@ public class TouristicFeed : ParseModel {
 						}
 					);
 				}
-			).ContinueWith(
+			).Unwrap().ContinueWith(
 				t => {
 					return t;
 				}

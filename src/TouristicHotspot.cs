@@ -50,6 +50,12 @@ public class TouristicHotspot : TouristicPlaceable {
 		TouristicHotspot.instances.Add ( hotspot );
 		hotspot.SaveAsync ().ContinueWith (
 			(t) => {
+					if (t.IsFaulted || t.IsCanceled) {
+						Debug.Log ("Failure " + t.Exception);
+						TouristicHotspot.instances.Remove (hotspot);
+						TouristicPlaceable.set_dirty ();
+						return;
+					}
 					Debug.Log ("Saved");
 					TouristicApp.active.feed (null);
 			}

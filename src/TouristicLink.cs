@@ -59,6 +59,12 @@ public class TouristicLink : TouristicPlaceable {
 		TouristicLink.instances.Add ( link );
 		link.SaveAsync ().ContinueWith (
 			(t) => {
+					if (t.IsFaulted || t.IsCanceled) {
+						Debug.Log ("Failure " + t.Exception);
+						TouristicLink.instances.Remove (link);
+						TouristicPlaceable.set_dirty ();
+						return;
+					}
 					Debug.Log ("Saved");
 					TouristicApp.active.feed (null);
 			}
@@ -75,8 +81,9 @@ public class TouristicLink : TouristicPlaceable {
 	/// edit mode.
 	/// </summary>
 	public void navigate () {
-		TouristicPanorama.active = TouristicPanorama.instances.FirstOrDefault (p => p.Is (to_panorama));
-		if ( TouristicPanorama.active != null ) {
+		TouristicPanorama to = get_to_panorama ();
+		if ( to != null ) {
+			TouristicPanorama.active = to;
 			if ( touristic_scene_vr.edit_mode ) {
 				Router.get_instance().nagivate ("touristic_scene_edit_vr");
 			} else {

@@ -78,7 +78,7 @@ public class TouristicPanorama : TouristicCached {
 							SaveAsync ().ContinueWith (t => {
 			
 								if (t.IsFaulted || t.IsCanceled == true) {
-									Debug.Log ("Failure " + t.Exception.ToString ());
+									Debug.Log ("Failure " + t.Exception);
 								} else {
 									Debug.Log ("Success");
 									rename_tmp_files ( local_path );

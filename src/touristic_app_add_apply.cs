@@ -27,8 +27,7 @@ public class touristic_app_add_apply : touristic_base
         // to act on.
         app.SaveAsync().ContinueWith(t => {
             if (t.IsFaulted || t.IsCanceled) {
-                // A canceled task may have no exception, which makes this throw.
-                Debug.Log("Failure " + t.Exception.ToString());
+                Debug.Log("Failure " + t.Exception);
                 
                 this.status = parse_base.ParseStatus.Failure;
             } else {

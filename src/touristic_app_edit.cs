@@ -46,12 +46,11 @@ public class touristic_app_edit : touristic_base
 			"on_app_name_inputfield",
 		    (d) => {
 		        UnityEngine.UI.InputField app_name_inputfield = (d as GameObject).GetComponent<UnityEngine.UI.InputField>();
-				// Each edit saves right away; the result is only logged, and a failure is not
-				// reported.
+				// Each edit saves right away; the result is only logged.
 				TouristicApp.active.name = app_name_inputfield.text;
                 
                 TouristicApp.active.SaveAsync().ContinueWith(t => {
-                    Debug.Log("name saved");
+                    Debug.Log(t.IsFaulted || t.IsCanceled ? "name not saved " + t.Exception : "name saved");
                 });
 		    }
 		);
@@ -71,7 +70,7 @@ public class touristic_app_edit : touristic_base
 				TouristicApp.active.description = app_description_inputfield.text;
                 
                 TouristicApp.active.SaveAsync().ContinueWith(t => {
-                    Debug.Log("description saved");
+                    Debug.Log(t.IsFaulted || t.IsCanceled ? "description not saved " + t.Exception : "description saved");
                 });
 		    }
 		);

@@ -30,7 +30,7 @@ public class touristic_app_publish_global_apply : touristic_base {
 		app.publish_global = true;
 		app.SaveAsync().ContinueWith(t => {
 			if(t.IsFaulted||t.IsCanceled){
-				Debug.Log("Failure "+t.Exception.ToString());
+				Debug.Log("Failure "+t.Exception);
 				status = ParseStatus.Failure;
 			}else{
 				// Status is set only after feed() calls back, so navigation waits for the feed

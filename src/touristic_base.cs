@@ -84,9 +84,9 @@ public class touristic_base : parse_base {
 
 	private void update_sync_count()
 	{
-		sync_count--;
-		// Uses <= rather than == so an extra decrement still finishes instead of hanging.
-		if(sync_count <= 0){
+		// Downloads finish on pool threads, so the decrement is atomic. Uses <= rather than == so an
+		// extra decrement still finishes instead of hanging.
+		if(System.Threading.Interlocked.Decrement(ref sync_count) <= 0){
 			if(after_sync_action!=null){after_sync_action();}else{status = ParseStatus.Success;}
 		}
 	}

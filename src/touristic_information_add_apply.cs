@@ -57,7 +57,7 @@ public class touristic_information_add_apply : touristic_base
 		// queued.
 		ti.SaveAsync ().ContinueWith (t => {
 			if (t.IsFaulted || t.IsCanceled) {
-				Debug.Log("Failure " + t.Exception.ToString());
+				Debug.Log("Failure " + t.Exception);
 				status = parse_base.ParseStatus.Failure;
 			} else {
 				Debug.Log("Success");

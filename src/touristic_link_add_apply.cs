@@ -52,7 +52,7 @@ public class touristic_link_add_apply : touristic_base
 		var data = new TouristicLink(TouristicApp.active.parse_object, TouristicPanorama.active.parse_object, to_panorama.parse_object, x, y);
 		data.SaveAsync().ContinueWith(t => {
 			if (t.IsFaulted || t.IsCanceled) {
-				Debug.Log("Failure " + t.Exception.ToString());
+				Debug.Log("Failure " + t.Exception);
 				status = parse_base.ParseStatus.Failure;
 			} else {		
 				

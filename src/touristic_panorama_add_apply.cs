@@ -115,6 +115,10 @@ public class touristic_panorama_add_apply : touristic_base
 		TouristicApp.active.root_panorama = active_panorama.parse_object;
 		TouristicApp.active.update_root_panorama (active_panorama.parse_object)
 		.ContinueWith(d =>{
+			if(d.IsFaulted || d.IsCanceled) {
+				status = parse_base.ParseStatus.Failure;
+				return;
+			}
 			// On success the target screen switches to the made-app screen instead of the
 			// edit-apply one.
 			on_success_level = "touristic_app_made";

@@ -146,7 +146,9 @@ public class touristic_scene_vr : cardboard_base {
 			fetch_completed = true;
 			Debug.Log ("TouristicFeed.active.is_fetched ()");
 			dirty_all ();
-			play (TouristicPanorama.active.url, TouristicPanorama.active.icon_url);
+			if (TouristicPanorama.active != null) {
+				play (TouristicPanorama.active.url, TouristicPanorama.active.icon_url);
+			}
 		}
 	}
 
@@ -329,7 +331,7 @@ public class touristic_scene_vr : cardboard_base {
 
 		// The license object goes into hotspot_objects, so the next rebuild destroys it along with
 		// the hotspots.
-		if (feed_mode) {
+		if (feed_mode && TouristicPanorama.active != null) {
 			hotspot_objects.Add (TouristicPanorama.active.create_license (edit_mode));
 		}
 	}

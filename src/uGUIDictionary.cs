@@ -46,7 +46,7 @@ public class uGUIDictionary {
 				update(key, (string)value);
 			} else if(field.FieldType.Name=="List`1" || (field.FieldType.BaseType != null && field.FieldType.BaseType.Name == "List`1")) {
 				update_dictionary_with_list(field.GetValue(instance), field, key);
-			} else {
+			} else if(!tp.IsValueType || field.FieldType != tp) {
 				object sub_instance = field.GetValue(instance);
 				
 				update_with_instance(sub_instance, key);
@@ -59,6 +59,9 @@ public class uGUIDictionary {
 			string key = property.Name;
 			if(parent!=string.Empty) {
 				key = parent+"."+key;
+			}
+			if(property.GetIndexParameters().Length > 0) {
+				continue;
 			}
 			object value = property.GetValue(instance, null);
 			if(value == null) {
@@ -76,7 +79,7 @@ public class uGUIDictionary {
 				update (key, (string)value);
 			} else if(property.PropertyType.Name=="List`1" || (property.PropertyType.BaseType != null && property.PropertyType.BaseType.Name=="List`1")) {
 				update_dictionary_with_list(value, property, key);
-			} else {
+			} else if(!tp.IsValueType || property.PropertyType != tp) {
 				object sub_instance = value;
 				
 				update_with_instance(sub_instance,key);
@@ -86,7 +89,7 @@ public class uGUIDictionary {
 	}
 	
 	static void update_dictionary_with_list(object instance, FieldInfo field, string parent) {
-		Type[] sub_types = field.FieldType.GetGenericArguments();
+		Type[] sub_types = (field.FieldType.IsGenericType ? field.FieldType : field.FieldType.BaseType).GetGenericArguments();
 		Type object_type = sub_types[0];
 		
 		IList list = (IList)instance;
@@ -104,7 +107,7 @@ public class uGUIDictionary {
 	}
 	
 	static void update_dictionary_with_list(object instance, PropertyInfo property, string parent) {
-		Type[] sub_types = property.PropertyType.GetGenericArguments();
+		Type[] sub_types = (property.PropertyType.IsGenericType ? property.PropertyType : property.PropertyType.BaseType).GetGenericArguments();
 		Type object_type = sub_types[0];
 		
 		IList list = (IList)instance;

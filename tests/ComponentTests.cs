@@ -130,6 +130,10 @@ public class ComponentTests : AppTest
 
 	class Item { public string name; }
 
+	class Items : List<Item> { }
+
+	struct Cell { public int v; public int this[int i] { get { return v; } } }
+
 	class Sample
 	{
 		public int count = 3;
@@ -138,15 +142,20 @@ public class ComponentTests : AppTest
 		public string none = null;
 		public Item best = new Item { name = "b" };
 		public List<Item> items = new List<Item> { new Item { name = "x" }, new Item { name = "y" } };
+		public Items more = new Items { new Item { name = "m" } };
+		public Vector3 at = new Vector3(1, 2, 3);
+		public System.DateTime day = new System.DateTime(2020, 1, 9);
+		public Cell cell = new Cell { v = 4 };
 		public string Label { get { return "L"; } }
+		public Items More { get { return more; } }
 	}
 
 	[Fact]
 	public void dictionary_keys_fields_properties_nested_objects_and_list_items_and_fills_only_known_placeholders()
 	{
 		uGUIDictionary.update_with_instance(new Sample(), "s");
-		Assert.Equal("3 0.5 True b x y L y {{s.none}} {{s.items.2.name}}", uGUIDictionary.replace_text_with_dictionary(
-			"{{s.count}} {{s.ratio}} {{s.on}} {{s.best.name}} {{s.items.0.name}} {{s.items.1.name}} {{s.Label}} {{s.items.1.name}} {{s.none}} {{s.items.2.name}}"));
+		Assert.Equal("3 0.5 True b x y L y {{s.none}} {{s.items.2.name}} m m 2 9 4", uGUIDictionary.replace_text_with_dictionary(
+			"{{s.count}} {{s.ratio}} {{s.on}} {{s.best.name}} {{s.items.0.name}} {{s.items.1.name}} {{s.Label}} {{s.items.1.name}} {{s.none}} {{s.items.2.name}} {{s.more.0.name}} {{s.More.0.name}} {{s.at.y}} {{s.day.Day}} {{s.cell.v}}"));
 	}
 
 	class Card : InstanceUI
@@ -292,6 +301,7 @@ public class ComponentTests : AppTest
 
 		Assert.Equal(body, await HttpTask.get_async(address + "a"));
 		string file = Path.Combine(data_path, "copy.txt");
+		File.WriteAllText(file, body + body);
 		Assert.Equal(file, await HttpTask.download_async(address + "a", file));
 		Assert.Equal(body, File.ReadAllText(file));
 		await Assert.ThrowsAnyAsync<Exception>(() => HttpTask.get_async(address + "missing"));

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using GoogleMobileAds.Api;
 using Parse;
@@ -151,8 +153,11 @@ public class FeedTests : AppTest
 
 		TouristicPanorama.active = null;
 		var feed = TouristicFeed.instances[0];
-		feed.Fetch();
-		run_until(() => TouristicPanorama.active != null);
+		for(int i = 0; i < 200; i++) {
+			save(new TouristicHotspot(mine.parse_object, mine.root_panorama, 0, 0));
+		}
+		feed.Fetch().Wait();
+		Assert.True(feed.is_fetched());
 		Assert.True(TouristicPanorama.active.Is(mine.root_panorama));
 	}
 
@@ -223,6 +228,18 @@ public class FeedTests : AppTest
 		view(24);
 		Assert.True(TouristicApp.active.Is(next.parse_object));
 		run_until(() => visits("app", next.parse_object) == 1);
+
+		var stdout = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(log);
+		tap("on_feed_pressed", GameObject.Find("on_feed_pressed"));
+		run_until(() => GameObject.Find("root") == null);
+		build("root");
+		build("Head");
+		run_frames(5);
+		Console.SetOut(stdout);
+		Assert.Null(TouristicPanorama.active);
+		Assert.DoesNotContain("Exception", log.ToString());
 
 		Assert.True(Everyplay.IsRecording());
 		tap("on_back");

@@ -168,6 +168,11 @@ public class PanoramaTests : AppTest
 		load("touristic_panorama_edit");
 		tap("on_panorama_add");
 		Assert.Equal("touristic_panorama_select_chooser", Application.loadedLevelName);
+
+		ParseObject.CreateWithoutData("TouristicApp", TouristicApp.active.parse_object.ObjectId).DeleteAsync().Wait();
+		load("touristic_panorama_add");
+		tap("on_panorama_add_confirm");
+		wait_level("touristic_scene_edit");
 	}
 
 	[Fact]

@@ -152,6 +152,8 @@ public class SceneTests : AppTest
 		tap("on_link_navigate");
 		Assert.Equal("touristic_scene_edit_vr", Application.loadedLevelName);
 		Assert.Same(p[1], TouristicPanorama.active);
+		new TouristicLink { to_panorama = ParseObject.CreateWithoutData("TouristicPanorama", "gone") }.navigate();
+		Assert.Same(p[1], TouristicPanorama.active);
 	}
 
 	[Fact]
