@@ -1,5 +1,5 @@
 using UnityEngine;
-using simple_json;
+using LitJson;
 using Parse;
 
 

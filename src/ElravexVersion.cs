@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using simple_json;
 using LitJson;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using simple_json;
+using LitJson;
 using System.Text.RegularExpressions;
 using System.Reflection;
 using System;

@@ -1,4 +1,4 @@
-namespace simple_json {
+namespace LitJson {
 	/// <summary>
 	/// Values start at 65536, above every char code, so a grammar symbol never equals a single
 	/// character.

@@ -1,4 +1,4 @@
-namespace simple_json {
+namespace LitJson {
 	/// <summary>
 	/// Tokens a reader reports while walking JSON input.
 	/// </summary>

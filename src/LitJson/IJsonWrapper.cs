@@ -1,7 +1,6 @@
 using System.Collections;
-using LitJson;
 
-namespace simple_json {
+namespace LitJson {
 	/// <summary>
 	/// Kind of value a wrapper holds. None means no kind has been set yet.
 	/// </summary>

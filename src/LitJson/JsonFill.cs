@@ -1,6 +1,4 @@
-using LitJson;
-
-namespace simple_json {
+namespace LitJson {
 	/// <summary>
 	/// Objects to and from JSON through their public fields.
 	/// </summary>

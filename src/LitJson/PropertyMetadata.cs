@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-namespace simple_json {
+namespace LitJson {
 	/// <summary>
 	/// Cached reflection data for one member: the member, whether it is a field, and its type.
 	/// </summary>

@@ -1,4 +1,4 @@
-namespace simple_json {
+namespace LitJson {
 	/// <summary>
 	/// Context a JSON writer is in: array, object, property or value.
 	/// </summary>

@@ -1,6 +1,4 @@
-using LitJson;
-
-namespace simple_json {
+namespace LitJson {
 	/// <summary>
 	/// Custom converters: exporters write a value to JSON, importers turn input into a value.
 	/// </summary>
