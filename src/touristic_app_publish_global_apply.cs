@@ -1,5 +1,3 @@
-using Parse;
-
 using UnityEngine;
 using UnityEngine.UI;
 using Parse;

@@ -1,5 +1,3 @@
-using Parse;
-
 using UnityEngine;
 using System.IO;
 using System.Linq;
@@ -7,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using Parse;
 using GoogleMobileAds.Api;
-using System.Collections.Generic;
 using System;
 
 public class touristic_base : parse_base {

@@ -5,8 +5,6 @@ using Parse;
 using GoogleMobileAds.Api;
 using System;
 
-using GoogleMobileAds.Api;
-
 public class touristic_feed : touristic_base {
 
 	private uGUIListGeneric feed_list 			= null;
