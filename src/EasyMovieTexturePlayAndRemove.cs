@@ -19,7 +19,7 @@ public class EasyMovieTexturePlayAndRemove : MonoBehaviour {
     
     if(correct_ratio) {
       // Stretches x by the aspect ratio, so a 1920 by 1080 screen gives 1.78.
-      gameObject.transform.localScale = new Vector3((float)Screen.width/(float)Screen.height, 1, 1);
+      gameObject.transform.localScale = new Vector3((float)Screen.width/Screen.height, 1, 1);
     }
     
     gameObject.transform.localRotation = Quaternion.identity;

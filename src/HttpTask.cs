@@ -21,9 +21,7 @@ public class HttpTask {
 		Stream data = response.GetResponseStream();
 		// The body is always decoded as UTF-8.
 		using(StreamReader stream_reader = new StreamReader(data, System.Text.Encoding.UTF8)) {
-			string result = stream_reader.ReadToEnd();
-			
-			return result;
+			return stream_reader.ReadToEnd();
 		}
 	}
 
@@ -36,7 +34,6 @@ public class HttpTask {
 	static string download(string url, string file_path) {
 		WebRequest request = WebRequest.Create(url);
 		WebResponse response = request.GetResponse();
-		Stream data = response.GetResponseStream();
 
 		// Copies in 4096-byte chunks until Read returns 0. The last Write, with a count of 0,
 		// writes nothing.

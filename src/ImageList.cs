@@ -45,11 +45,10 @@ public class ImageList : MonoBehaviour {
 	}
 
 	public void calc_position(GameObject instance) {
-		RectTransform item = instance.GetComponent<RectTransform>();
 		// Example: count 7 gives column 2 and row 1, so x is 240 and y is 120. y is negated when
 		// placed, so rows grow downward.
 		x = (count % num_row) * offset;
-		y = (int)(count/num_row)*offset;
+		y = (count/num_row)*offset;
 		Debug.Log(count);
 	}
 

@@ -156,7 +156,7 @@ public class TouristicFeed : ParseModel {
 		
 		// Spreads the cards evenly around the horizontal circle. With index 3 and count 12, size_x
 		// is 1024, which is a quarter turn in a 4096-wide panorama.
-		float size_x = 4096f * index / (float)count;
+		float size_x = 4096f * index / count;
 		float size_y = 3500;
 		var v = CardboardUtils.uv_to_spherical (
 			500f, 

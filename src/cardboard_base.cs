@@ -37,7 +37,7 @@ public class cardboard_base : MonoBehaviour
     
     public virtual void on_awake()
     {
-        var core = Core.get_instance();
+        Core.get_instance();
     }
     
     public virtual void on_start()

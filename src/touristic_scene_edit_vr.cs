@@ -57,7 +57,7 @@ public class touristic_scene_edit_vr : touristic_base {
 			get_foucs_position_in_xy (out x, out y);
 			// The link is placed at the current gaze point, in the 4096-based coordinates from
 			// get_foucs_position_in_xy.
-			TouristicLink.add ((float)x, (float)y, to_panorama.parse_object);
+			TouristicLink.add (x, y, to_panorama.parse_object);
 			on_scene_link_add_mode_cancel();
 		});
 		EventManager.get_instance().add_callback("on_link_pressed", (d) => {
@@ -190,17 +190,17 @@ public class touristic_scene_edit_vr : touristic_base {
 			case "default":
 				right_panel.SetActive (true);
 				left_panel.SetActive (true);
-				CardboardTouchLook.active.touch_area = new Rect (0, 0, Screen.width * 0.875f, (int)Screen.height);
+				CardboardTouchLook.active.touch_area = new Rect (0, 0, Screen.width * 0.875f, Screen.height);
 				break;
 			case "link_add":
 				// Link mode keeps both side panels as they are and only narrows the touch area.
-				CardboardTouchLook.active.touch_area = new Rect (0, 0, Screen.width * 0.75f, (int)Screen.height);
+				CardboardTouchLook.active.touch_area = new Rect (0, 0, Screen.width * 0.75f, Screen.height);
 				break;
 			case "hotspot_edit":
 			case "panorama_edit":
 				right_panel.SetActive (false);
 				left_panel.SetActive (false);
-				CardboardTouchLook.active.touch_area = new Rect (0, 0, (int)Screen.width, Screen.height * 0.8125f);
+				CardboardTouchLook.active.touch_area = new Rect (0, 0, Screen.width, Screen.height * 0.8125f);
 				break;
 			}
 		}

@@ -47,9 +47,7 @@ public class uGUIDictionary {
 			} else if(field.FieldType.Name=="List`1" || (field.FieldType.BaseType != null && field.FieldType.BaseType.Name == "List`1")) {
 				update_dictionary_with_list(field.GetValue(instance), field, key);
 			} else if(!tp.IsValueType || field.FieldType != tp) {
-				object sub_instance = field.GetValue(instance);
-				
-				update_with_instance(sub_instance, key);
+				update_with_instance(value, key);
 			}
 			
 		}
@@ -80,18 +78,13 @@ public class uGUIDictionary {
 			} else if(property.PropertyType.Name=="List`1" || (property.PropertyType.BaseType != null && property.PropertyType.BaseType.Name=="List`1")) {
 				update_dictionary_with_list(value, property, key);
 			} else if(!tp.IsValueType || property.PropertyType != tp) {
-				object sub_instance = value;
-				
-				update_with_instance(sub_instance,key);
+				update_with_instance(value,key);
 			}
 			
 		}
 	}
 	
 	static void update_dictionary_with_list(object instance, FieldInfo field, string parent) {
-		Type[] sub_types = (field.FieldType.IsGenericType ? field.FieldType : field.FieldType.BaseType).GetGenericArguments();
-		Type object_type = sub_types[0];
-		
 		IList list = (IList)instance;
 		int count = list.Count;
 		// An empty list adds no keys.
@@ -107,9 +100,6 @@ public class uGUIDictionary {
 	}
 	
 	static void update_dictionary_with_list(object instance, PropertyInfo property, string parent) {
-		Type[] sub_types = (property.PropertyType.IsGenericType ? property.PropertyType : property.PropertyType.BaseType).GetGenericArguments();
-		Type object_type = sub_types[0];
-		
 		IList list = (IList)instance;
 		int count = list.Count;
 		if(count == 0) {

@@ -89,11 +89,9 @@ public class uGUIListGeneric : MonoBehaviour {
   }
 
   public void calc_position(GameObject instance) {
-    RectTransform item = instance.GetComponent<RectTransform>();
-
     // With num_x 2, width 600 and offset 46, count 3 gives x 600 and y 46.
     x = (count % num_x) * width;
-    y = (int)(count / num_x) * offset;
+    y = (count / num_x) * offset;
   }
 
   void update_contents_height() {
