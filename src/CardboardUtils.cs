@@ -39,7 +39,7 @@ public static class QuaternionExtension {
 		return q.eulerAngles.x;
 	}
 
-	public static float getYawAdjuested (this Quaternion q) {
+	public static float getYawAdjusted (this Quaternion q) {
 		float yaw = q.getYaw () % 360f;
 		return yaw < 0f ? yaw + 360f : yaw;
 	}

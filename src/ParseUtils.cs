@@ -28,7 +28,7 @@ public class ParseUtils {
 		ParseClient.Initialize("YOUR_PARSE_APPLICATION_ID", "YOUR_PARSE_DOTNET_KEY");
 	}
 
-	public bool is_initailzed()
+	public bool is_initialized()
 	{
 		return ParseClient.is_initialized;
 	}

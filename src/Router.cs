@@ -15,7 +15,7 @@ public class Router
 	/// The level is pushed onto history before it is loaded, so the stack top is always the current
 	/// level.
 	/// </summary>
-	public void nagivate(string level_name)
+	public void navigate(string level_name)
 	{
 		this.histories.Push(level_name);
 		
@@ -35,7 +35,7 @@ public class Router
 	public void back()
 	{
 		this.histories.Pop();
-		this.nagivate(this.histories.Pop());
+		this.navigate(this.histories.Pop());
 	}
 
 	public void set_special_route(string level_name, System.Action action)

@@ -27,11 +27,11 @@ public class TouristicApp : ParseModel {
 	}
 
 	/** UI */
-	private TouristicAppUI ui_intance = null;
+	private TouristicAppUI ui_instance = null;
 	public TouristicAppUI get_ui_instance(){
-		if ( ui_intance == null ) ui_intance = new TouristicAppUI ();
-		ui_intance.sync (this);
-		return ui_intance;
+		if ( ui_instance == null ) ui_instance = new TouristicAppUI ();
+		ui_instance.sync (this);
+		return ui_instance;
 	}
 
 	public void set_default_name () {

@@ -34,16 +34,16 @@ public class TouristicFeed : ParseModel {
 	private static int feed_skip = 0;
 	public static bool getting_feeding = false;
 
-	private TouristicFeedUI ui_intance = null;
+	private TouristicFeedUI ui_instance = null;
 	/// <summary>
 	/// Creates the UI object once and then re-syncs it on every call, so callers always read
 	/// current values.
 	/// </summary>
 	public TouristicFeedUI get_ui_instance(){
-		if (ui_intance == null)
-			ui_intance = new TouristicFeedUI ();
-		ui_intance.sync (this);
-		return ui_intance;
+		if (ui_instance == null)
+			ui_instance = new TouristicFeedUI ();
+		ui_instance.sync (this);
+		return ui_instance;
 	}
 
 	public static Task<int> get_count () {
@@ -83,7 +83,7 @@ public class TouristicFeed : ParseModel {
 	/// so is_fetched is true only after all four callbacks have run.
 	/// </summary>
 	public Task Fetch() {
-		clear_fecthed ();
+		clear_fetched ();
 		return
 			ParseUtils.get_instance().get <TouristicApp>(
 				app,
@@ -141,7 +141,7 @@ public class TouristicFeed : ParseModel {
 			);
 	}
 
-	public void clear_fecthed () {
+	public void clear_fetched () {
 		app_fetched = false;
 		panorama_fetched = false;
 		link_fetched = false;

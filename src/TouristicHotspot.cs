@@ -28,11 +28,11 @@ public class TouristicHotspot : TouristicPlaceable {
 		this.y = y;
 	}
 	/** UI */
-	private TouristicHotspotUI ui_intance = null;
+	private TouristicHotspotUI ui_instance = null;
 	public TouristicHotspotUI get_ui_instance(){
-		if ( ui_intance == null ) ui_intance = new TouristicHotspotUI ();
-		ui_intance.sync (this);
-		return ui_intance;
+		if ( ui_instance == null ) ui_instance = new TouristicHotspotUI ();
+		ui_instance.sync (this);
+		return ui_instance;
 	}
 
 	/// <summary>
@@ -210,7 +210,7 @@ public class TouristicHotspot : TouristicPlaceable {
 				x / 4096f,
 				y / 4096f
 			);
-			GameObject app_controll = FocusButtonUtil.create_generic_ugui (
+			GameObject app_control = FocusButtonUtil.create_generic_ugui (
 				v,
 				"Prefabs/3d/TouristicAppUI",
 				container,
@@ -223,7 +223,7 @@ public class TouristicHotspot : TouristicPlaceable {
 				x / 4096f,
 				y / 4096f
 			);
-			GameObject app_controll = FocusButtonUtil.create_generic_ugui (
+			GameObject app_control = FocusButtonUtil.create_generic_ugui (
 				v,
 				"Prefabs/3d/TouristicAppUI",
 				container,

@@ -15,10 +15,10 @@ public class TouristicInformation : TouristicCached {
 	}
 
 	/** UI */
-	private TouristicInformationUI ui_intance = null;
+	private TouristicInformationUI ui_instance = null;
 	public TouristicInformationUI get_ui_instance(){
-		if ( ui_intance == null ) ui_intance = new TouristicInformationUI ();
-		ui_intance.sync (this);
-		return ui_intance;
+		if ( ui_instance == null ) ui_instance = new TouristicInformationUI ();
+		ui_instance.sync (this);
+		return ui_instance;
 	}
 }

@@ -37,11 +37,11 @@ public class TouristicLink : TouristicPlaceable {
 	}
 
 	/** UI */
-	private TouristicLinkUI ui_intance = null;
+	private TouristicLinkUI ui_instance = null;
 	public TouristicLinkUI get_ui_instance(){
-		if ( ui_intance == null ) ui_intance = new TouristicLinkUI ();
-		ui_intance.sync (this);
-		return ui_intance;
+		if ( ui_instance == null ) ui_instance = new TouristicLinkUI ();
+		ui_instance.sync (this);
+		return ui_instance;
 	}
 
 	/// <summary>
@@ -85,9 +85,9 @@ public class TouristicLink : TouristicPlaceable {
 		if ( to != null ) {
 			TouristicPanorama.active = to;
 			if ( touristic_scene_vr.edit_mode ) {
-				Router.get_instance().nagivate ("touristic_scene_edit_vr");
+				Router.get_instance().navigate ("touristic_scene_edit_vr");
 			} else {
-				Router.get_instance().nagivate ("touristic_scene_preview_vr");
+				Router.get_instance().navigate ("touristic_scene_preview_vr");
 			}
 		}
 	}

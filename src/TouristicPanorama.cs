@@ -38,19 +38,19 @@ public class TouristicPanorama : TouristicCached {
 	}
 
 	/** UI */
-	private TouristicPanoramaUI ui_intance = null;
+	private TouristicPanoramaUI ui_instance = null;
 	public TouristicPanoramaUI get_ui_instance(){
-		if ( ui_intance == null ) ui_intance = new TouristicPanoramaUI ();
-		ui_intance.sync (this);
-		return ui_intance;
+		if ( ui_instance == null ) ui_instance = new TouristicPanoramaUI ();
+		ui_instance.sync (this);
+		return ui_instance;
 	}
 
 	/// <summary>
 	/// Runs the steps strictly in order: thumbnail callback, image upload, thumbnail upload, save.
-	/// Temporary files are renamed and complted_action is called only after a successful save. Any
-	/// failure is only logged, and complted_action never fires.
+	/// Temporary files are renamed and completed_action is called only after a successful save. Any
+	/// failure is only logged, and completed_action never fires.
 	/// </summary>
-	public void initialize (string local_path, Action<string> complted_action, Action<string> on_thumbnail_updated = null ) {
+	public void initialize (string local_path, Action<string> completed_action, Action<string> on_thumbnail_updated = null ) {
 
 		app = TouristicApp.active.parse_object;
 		name = Path.GetFileName( local_path );	
@@ -83,7 +83,7 @@ public class TouristicPanorama : TouristicCached {
 									Debug.Log ("Success");
 									rename_tmp_files ( local_path );
 									sync_thumbnail ();
-									complted_action (url);	
+									completed_action (url);	
 								}
 								
 							});

@@ -23,7 +23,7 @@ public class parse_base : cardboard_base {
 	{
 		base.on_awake();
 		EventManager.get_instance().add_callback("on_home", (data) => {
-			Router.get_instance().nagivate("touristic_home");
+			Router.get_instance().navigate("touristic_home");
 		});
 	}
 
@@ -70,7 +70,7 @@ public class parse_base : cardboard_base {
 	{
 		string level = status == ParseStatus.Success ? on_success_level : on_failure_level;
 		if(!string.IsNullOrEmpty(level)){
-			Router.get_instance().nagivate(level);
+			Router.get_instance().navigate(level);
 		}
 	}
 }

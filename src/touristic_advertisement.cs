@@ -14,6 +14,6 @@ public class touristic_advertisement : touristic_base {
 		if(interstitial != null && interstitial.IsLoaded()){
 			interstitial.Show();
 		}
-		Router.get_instance().nagivate("touristic_main");
+		Router.get_instance().navigate("touristic_main");
 	}
 }

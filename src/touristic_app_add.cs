@@ -65,7 +65,7 @@ public class touristic_app_add : touristic_base
 		EventManager.get_instance().add_callback(
 			"on_back",
 		    (d) => {
-		        Router.get_instance().nagivate("touristic_feed");
+		        Router.get_instance().navigate("touristic_feed");
 		    }
 		);
 		
@@ -73,7 +73,7 @@ public class touristic_app_add : touristic_base
 			"on_app_add",
 			(d) =>
 			{
-				Router.get_instance().nagivate("touristic_app_add_apply");
+				Router.get_instance().navigate("touristic_app_add_apply");
 			});
     }
 

@@ -15,7 +15,7 @@ public class touristic_app_add_apply : touristic_base
 		this.on_failure_level = "touristic_dashboard_apply";
         
         // Applies only if Parse is ready; otherwise nothing here saves.
-        if(ParseUtils.get_instance().is_initailzed()) {
+        if(ParseUtils.get_instance().is_initialized()) {
             this.apply();
         }
     }

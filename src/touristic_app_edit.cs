@@ -81,7 +81,7 @@ public class touristic_app_edit : touristic_base
 		EventManager.get_instance().add_callback(
 			"on_back",
 		    (d) => {
-		        Router.get_instance().nagivate("touristic_dashboard");
+		        Router.get_instance().navigate("touristic_dashboard");
 		    }
 		);
 		
@@ -89,7 +89,7 @@ public class touristic_app_edit : touristic_base
 			"on_panorama_add",
 			(d) =>
 			{
-				Router.get_instance().nagivate("touristic_panorama_select_chooser");
+				Router.get_instance().navigate("touristic_panorama_select_chooser");
 			});
 
 	    EventManager.get_instance().add_callback(
@@ -98,7 +98,7 @@ public class touristic_app_edit : touristic_base
 			{
                 // The panorama comes from the clicked list item.
                 TouristicPanorama.active = (d as GameObject).GetInstance<TouristicPanorama>();
-				Router.get_instance().nagivate("touristic_scene_edit");
+				Router.get_instance().navigate("touristic_scene_edit");
 			});
     }
 

@@ -14,7 +14,7 @@ public class touristic_app_edit_apply : touristic_base
 		this.on_success_level = "touristic_app_edit";
 		this.on_failure_level = "touristic_app_edit";
         
-        if(ParseUtils.get_instance().is_initailzed()) {
+        if(ParseUtils.get_instance().is_initialized()) {
             this.apply();
         }
     }

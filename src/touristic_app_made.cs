@@ -20,7 +20,7 @@ public class touristic_app_made : touristic_base
 			"on_app_preview",
 			(d) =>
 			{
-				Router.get_instance().nagivate("touristic_app_preview_start");
+				Router.get_instance().navigate("touristic_app_preview_start");
 			});
 
         EventManager.get_instance().add_callback(
@@ -28,7 +28,7 @@ public class touristic_app_made : touristic_base
 			(d) =>
 			{
 				// Goes through the apply scene, which returns to the edit scene.
-				Router.get_instance().nagivate("touristic_app_edit_apply");
+				Router.get_instance().navigate("touristic_app_edit_apply");
 			});
     }
 

@@ -54,7 +54,7 @@ public class touristic_app_preview_start : touristic_base
 			"on_back",
 			(d) =>
 			{
-				Router.get_instance().nagivate("touristic_dashboard");
+				Router.get_instance().navigate("touristic_dashboard");
 			});
     }
 
@@ -66,6 +66,6 @@ public class touristic_app_preview_start : touristic_base
     {
         // Viewing starts at the root panorama; if none matches, active becomes null.
         TouristicPanorama.active = TouristicPanorama.instances.FirstOrDefault(p => p.Is(TouristicApp.active.root_panorama));
-        Router.get_instance().nagivate("touristic_scene_preview_vr");
+        Router.get_instance().navigate("touristic_scene_preview_vr");
     }
 }

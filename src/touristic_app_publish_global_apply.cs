@@ -17,7 +17,7 @@ public class touristic_app_publish_global_apply : touristic_base {
 		// what happens before leaving.
 		on_success_level = "touristic_app_publish_global_completed";
 		on_failure_level = "touristic_app_publish_global_completed";
-		if(ParseUtils.get_instance().is_initailzed()){apply();}
+		if(ParseUtils.get_instance().is_initialized()){apply();}
 	}
 
 	public void apply()

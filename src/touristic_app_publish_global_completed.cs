@@ -19,7 +19,7 @@ public class touristic_app_publish_global_completed : touristic_base {
 		// Going back from this scene goes nowhere; only "what next" leaves, and it leads to the
 		// feed.
 		EventManager.get_instance().add_callback("on_what_next",(d)=>{
-			Router.get_instance().nagivate("touristic_feed");
+			Router.get_instance().navigate("touristic_feed");
 		});
 	}
 

@@ -20,11 +20,11 @@ public class touristic_app_publish_options : touristic_base {
 	private void init_events()
 	{
 		EventManager.get_instance().add_callback("on_back",(d)=>{
-			Router.get_instance().nagivate("touristic_dashboard");
+			Router.get_instance().navigate("touristic_dashboard");
 		});
 
 		EventManager.get_instance().add_callback("on_app_publish_globally",(d)=>{
-			Router.get_instance().nagivate("touristic_app_publish_global_apply");
+			Router.get_instance().navigate("touristic_app_publish_global_apply");
 		});
 	}
 

@@ -18,13 +18,13 @@ public class touristic_app_publish_prompt : touristic_base {
 	{
 		// Publishing now takes the same apply route as the options screen.
 		EventManager.get_instance().add_callback("on_app_publish_now",(d)=>{
-			Router.get_instance().nagivate("touristic_app_publish_global_apply");
+			Router.get_instance().navigate("touristic_app_publish_global_apply");
 		});
 
 		EventManager.get_instance().add_callback("on_app_not_now",(d)=>{
 			// Skipping goes through the dashboard apply scene, which re-syncs everything before
 			// the dashboard appears.
-			Router.get_instance().nagivate("touristic_dashboard_apply");
+			Router.get_instance().navigate("touristic_dashboard_apply");
 		});
 	}
 

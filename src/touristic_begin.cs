@@ -16,9 +16,9 @@ public class touristic_begin : touristic_base {
 		// An empty auth_type means the user has never signed in, so the opening scene is shown
 		// instead of Parse init.
 		if(Core.get_instance().storable.auth_type == string.Empty){
-			Router.get_instance().nagivate("touristic_opening");
+			Router.get_instance().navigate("touristic_opening");
 		}else{
-			Router.get_instance().nagivate("parse_init");
+			Router.get_instance().navigate("parse_init");
 		}
 	}
 

@@ -22,7 +22,7 @@ public class touristic_dashboard : touristic_base {
 	private void init_events()
 	{
 		EventManager.get_instance().add_callback("on_back",(d)=>{
-			Router.get_instance().nagivate("touristic_feed");
+			Router.get_instance().navigate("touristic_feed");
 		});	
 
 		EventManager.get_instance().add_callback("on_community",(d)=>{
@@ -37,27 +37,27 @@ public class touristic_dashboard : touristic_base {
 		EventManager.get_instance().add_callback("on_app_preview",(d)=>{
 			var app = (d as GameObject).GetInstance<TouristicApp>();
 			TouristicApp.active = app;
-			Router.get_instance().nagivate("touristic_app_preview_start");
+			Router.get_instance().navigate("touristic_app_preview_start");
 		});
 
 		EventManager.get_instance().add_callback("on_app_edit",(d)=>{
 			var app = (d as GameObject).GetInstance<TouristicApp>();
 			TouristicApp.active = app;
-			Router.get_instance().nagivate("touristic_app_edit_apply");
+			Router.get_instance().navigate("touristic_app_edit_apply");
 		});
 
 		EventManager.get_instance().add_callback("on_app_publish",(d)=>{
 			var app = (d as GameObject).GetInstance<TouristicApp>();
 			TouristicApp.active = app;
-			Router.get_instance().nagivate("touristic_app_publish_options");
+			Router.get_instance().navigate("touristic_app_publish_options");
 		});
 
 		EventManager.get_instance().add_callback("on_panorama_edit",(d)=>{
-			Router.get_instance().nagivate("touristic_panorama_edit_apply");
+			Router.get_instance().navigate("touristic_panorama_edit_apply");
 		});
 
 		EventManager.get_instance().add_callback("on_information_edit",(d)=>{
-			Router.get_instance().nagivate("touristic_information_edit_apply");
+			Router.get_instance().navigate("touristic_information_edit_apply");
 		});
 
 		EventManager.get_instance().add_callback("on_debug",(d)=>{
@@ -118,7 +118,7 @@ public class touristic_dashboard : touristic_base {
 	{
 		TouristicApp.active = new TouristicApp();
 		TouristicApp.instances.Add(TouristicApp.active);
-		Router.get_instance().nagivate("touristic_app_add");		
+		Router.get_instance().navigate("touristic_app_add");		
 	}
 
 	private void on_debug()

@@ -14,7 +14,7 @@ public class touristic_dashboard_apply : touristic_base {
 		on_success_level = "touristic_dashboard";
 		on_failure_level = "touristic_dashboard";
 		// Progress runs 0.1 to 0.7 across the chained steps below.
-		if(ParseUtils.get_instance().is_initailzed()){progress=0.1f;apply();}
+		if(ParseUtils.get_instance().is_initialized()){progress=0.1f;apply();}
 	}
 
 	public void apply()

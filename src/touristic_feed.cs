@@ -18,7 +18,7 @@ public class touristic_feed : touristic_base {
 	{
 		base.on_start();
 
-		if(!ParseUtils.get_instance().is_initailzed()){
+		if(!ParseUtils.get_instance().is_initialized()){
 			return;
 		}
 		init_events();
@@ -42,7 +42,7 @@ public class touristic_feed : touristic_base {
 			TouristicPanorama.active = null;
 			TouristicFeed.active = (d as GameObject).GetInstance<TouristicFeed>();
 			on_success_level = "touristic_feed_start";
-			cleear_ui();
+			clear_ui();
 			destroy_google_advertisement();
 			TouristicFeed.active.Fetch().ContinueWith(t=>{
 				// Active app stays null if the feed's app is not in the cleared instances list.
@@ -52,7 +52,7 @@ public class touristic_feed : touristic_base {
 		});	
 
 		EventManager.get_instance().add_callback("on_dashboard",(d)=>{
-			Router.get_instance().nagivate("touristic_dashboard_apply");
+			Router.get_instance().navigate("touristic_dashboard_apply");
 		});
 
 		EventManager.get_instance().add_callback("on_reload",(d)=>{
@@ -99,7 +99,7 @@ public class touristic_feed : touristic_base {
 		feed_list.check_all_displayed();
 	}
 
-	private void cleear_ui()
+	private void clear_ui()
 	{
 		GameObject.Find("Canvas").SetActive(false);
 	}

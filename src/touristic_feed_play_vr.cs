@@ -28,7 +28,7 @@ public class touristic_feed_play_vr : touristic_base {
 			// A link to a panorama not in the list does nothing.
 			TouristicPanorama.active = TouristicPanorama.instances.FirstOrDefault(p=> p.Is(link.to_panorama));
 			if(TouristicPanorama.active != null){
-				Router.get_instance().nagivate("touristic_feed_play_vr");
+				Router.get_instance().navigate("touristic_feed_play_vr");
 			}
 		});
 
@@ -56,7 +56,7 @@ public class touristic_feed_play_vr : touristic_base {
 				// was started.
 				EveryplayUtils.get_instance().complete_recording();
 			}
-			Router.get_instance().nagivate("touristic_feed");
+			Router.get_instance().navigate("touristic_feed");
 		});
 	}
 

@@ -65,7 +65,7 @@ public class touristic_feed_start : touristic_base {
 		});		
 
 		EventManager.get_instance().add_callback("on_back",(d)=>{
-			Router.get_instance().nagivate("touristic_feed");
+			Router.get_instance().navigate("touristic_feed");
 		});	
 	}
 
@@ -94,6 +94,6 @@ public class touristic_feed_start : touristic_base {
 		if(Core.get_instance().storable.feed_everyplay_enabled){
 			EveryplayUtils.get_instance().start_recording();
 		}
-		Router.get_instance().nagivate("touristic_feed_play_vr");
+		Router.get_instance().navigate("touristic_feed_play_vr");
 	}
 }

@@ -79,6 +79,6 @@ public class touristic_feedback : touristic_base
 
     private void next()
     {
-		Router.get_instance().nagivate("touristic_feedback_completed");
+		Router.get_instance().navigate("touristic_feedback_completed");
     }
 }

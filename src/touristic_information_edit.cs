@@ -16,7 +16,7 @@ public class touristic_information_edit : touristic_base
 	void init_events()
 	{
 		EventManager.get_instance().add_callback("on_information_add",(object d) => {
-			Router.get_instance().nagivate("touristic_information_finder");
+			Router.get_instance().navigate("touristic_information_finder");
 		});
 		EventManager.get_instance().add_callback("on_information_select",(object d) => {
 			TouristicInformation.active = (d as GameObject).GetInstance<TouristicInformation>();

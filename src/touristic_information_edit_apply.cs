@@ -12,7 +12,7 @@ public class touristic_information_edit_apply : touristic_base
 		base.on_start ();
 		on_success_level = "touristic_information_edit";
 		on_failure_level = "touristic_information_edit";
-		if (ParseUtils.get_instance ().is_initailzed()) {
+		if (ParseUtils.get_instance ().is_initialized()) {
 			apply ();
 		}
 	}

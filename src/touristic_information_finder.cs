@@ -10,7 +10,7 @@ public class touristic_information_finder : touristic_finder
 	{
 		base.init_events ();
 		EventManager.get_instance ().add_callback ("on_finder_upload",(object d)=> {
-			Router.get_instance().nagivate("touristic_information_add_apply");		
+			Router.get_instance().navigate("touristic_information_add_apply");		
 		});	
 	}	
 }

@@ -32,7 +32,7 @@ public class touristic_link_add_apply : touristic_base
 	{
 		base.on_start ();
 		add_loading ();
-		if(ParseUtils.get_instance().is_initailzed())
+		if(ParseUtils.get_instance().is_initialized())
 		{
 			apply();
 		}

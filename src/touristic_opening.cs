@@ -14,7 +14,7 @@ public class touristic_opening : touristic_base
 	void init_events()
 	{
 		EventManager.get_instance ().add_callback ("on_registration",(d)=> {
-			Router.get_instance().nagivate("parse_init");
+			Router.get_instance().navigate("parse_init");
 		});
 	}
 }

@@ -38,7 +38,7 @@ public class touristic_options : parse_base
 			{
 				Core.get_instance().save_storable();
 				
-				Router.get_instance().nagivate("touristic_advertisement");
+				Router.get_instance().navigate("touristic_advertisement");
 			}
 		);
 		

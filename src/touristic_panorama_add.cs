@@ -21,7 +21,7 @@ public class touristic_panorama_add : touristic_base
 			"on_panorama_add_confirm",
 			(d) =>
 			{
-				Router.get_instance().nagivate("touristic_panorama_add_apply");
+				Router.get_instance().navigate("touristic_panorama_add_apply");
 			});
     }
 

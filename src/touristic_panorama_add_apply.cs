@@ -13,7 +13,7 @@ public class touristic_panorama_add_apply : touristic_base
 	// attributes
 	int max = 8;
 	int panorama_count;
-	int current_processs;
+	int current_process;
 	List<string> added_panorama_urls = new List<string>();
 	string added_panorama_url_first = string.Empty;
 
@@ -24,7 +24,7 @@ public class touristic_panorama_add_apply : touristic_base
 		on_success_level = "touristic_panorama_edit_apply";
 		on_failure_level = "touristic_panorama_edit_apply";
 		progress_increment_ratio = 0.002f;
-		if (ParseUtils.get_instance ().is_initailzed()) {
+		if (ParseUtils.get_instance ().is_initialized()) {
 			
 			// Paths beyond the first eight are dropped, so nine picks become eight uploads.
 			if (TouristicFinder.active_pathes.Count > max) {
@@ -43,11 +43,11 @@ public class touristic_panorama_add_apply : touristic_base
 		Debug.Log ("apply");
 		progress = 0;
 		if (TouristicFinder.active_pathes.Count > 0) {
-			current_processs ++; 
+			current_process ++; 
 			string active_path = TouristicFinder.active_pathes[0];
 			Debug.Log("active_path:" + active_path);
 			TouristicFinder.active_pathes.RemoveAt(0);
-			progress_message = "Photos: " + current_processs.ToString() + "/" + panorama_count.ToString() +  " " + Path.GetFileName(active_path) + " is processing...";
+			progress_message = "Photos: " + current_process.ToString() + "/" + panorama_count.ToString() +  " " + Path.GetFileName(active_path) + " is processing...";
 			TouristicPanorama tp = new TouristicPanorama();
 			// Each success records the url and starts the next upload, so uploads run strictly one
 			// after another.
@@ -83,19 +83,19 @@ public class touristic_panorama_add_apply : touristic_base
 			
 			string active_url = added_panorama_urls [0];
 			added_panorama_urls.RemoveAt (0);
-			TouristicPanorama from_panoram = TouristicPanorama.instances.FirstOrDefault(p=>p.url == active_url);
-			string to_panoram_url = string.Empty;
+			TouristicPanorama from_panorama = TouristicPanorama.instances.FirstOrDefault(p=>p.url == active_url);
+			string to_panorama_url = string.Empty;
 			if(added_panorama_urls.Count > 0)
 			{
-				to_panoram_url = added_panorama_urls[0];
+				to_panorama_url = added_panorama_urls[0];
 			}else{
-				to_panoram_url = added_panorama_url_first;
+				to_panorama_url = added_panorama_url_first;
 			}
-			TouristicPanorama to_panoram = TouristicPanorama.instances.FirstOrDefault(p=>p.url == to_panoram_url);
+			TouristicPanorama to_panorama = TouristicPanorama.instances.FirstOrDefault(p=>p.url == to_panorama_url);
 			float x = 0;
 			// Every generated link is placed at x 0, y 2048.
 			float y = 2048;
-			TouristicLink.add (x, y, TouristicApp.active.parse_object, from_panoram.parse_object, to_panoram.parse_object);
+			TouristicLink.add (x, y, TouristicApp.active.parse_object, from_panorama.parse_object, to_panorama.parse_object);
 			create_link ();
 		} else {
 			update_app ();

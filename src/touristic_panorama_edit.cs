@@ -17,14 +17,14 @@ public class touristic_panorama_edit : touristic_base
 	void init_events()
 	{
 		EventManager.get_instance().add_callback("on_panorama_add",(object d) => {
-			Router.get_instance().nagivate("touristic_panorama_select_chooser");
+			Router.get_instance().navigate("touristic_panorama_select_chooser");
 		});
 		EventManager.get_instance().add_callback("on_panorama_select",(object d) => {
 			TouristicPanorama tp = (d as GameObject).GetInstance<TouristicPanorama>();
 			TouristicPanorama.active = tp;
 			Debug.Log("TouristicPanorama:" + tp);
 			Debug.Log("TouristicPanorama.active:" + TouristicPanorama.active);
-			Router.get_instance().nagivate("touristic_panorama_edit_apply");
+			Router.get_instance().navigate("touristic_panorama_edit_apply");
 		});
 	}
 

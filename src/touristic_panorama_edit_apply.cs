@@ -11,7 +11,7 @@ public class touristic_panorama_edit_apply : touristic_base
 		base.on_start ();
 		on_success_level = "touristic_scene_edit";
 		on_failure_level = "touristic_scene_edit";
-		if (ParseUtils.get_instance ().is_initailzed()) {
+		if (ParseUtils.get_instance ().is_initialized()) {
 			apply ();
 		}
 	}

@@ -18,10 +18,10 @@ public class touristic_panorama_finder : touristic_finder
 			// Saving storable first keeps the current folder, so the next visit to the finder
 			// resumes there.
 			Core.get_instance ().storable.save ();
-			Router.get_instance().nagivate("touristic_panorama_add_apply");		
+			Router.get_instance().navigate("touristic_panorama_add_apply");		
 		});		
 		EventManager.get_instance ().add_callback ("on_back",(object d)=> {
-			Router.get_instance().nagivate("touristic_panorama_select_chooser");				
+			Router.get_instance().navigate("touristic_panorama_select_chooser");				
 		});	
 	}	
 }

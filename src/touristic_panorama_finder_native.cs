@@ -43,7 +43,7 @@ public class touristic_panorama_finder_native : touristic_base
 					Debug.Log("TouristicBridge:" + path);
 					TouristicFinder.add_active(path);
 				}
-				Router.get_instance().nagivate("touristic_panorama_add_apply");
+				Router.get_instance().navigate("touristic_panorama_add_apply");
 			}
 		}
 	}
@@ -51,7 +51,7 @@ public class touristic_panorama_finder_native : touristic_base
 	void init_events()
 	{
 		EventManager.get_instance ().add_callback ("on_back",(object d)=> {
-			Router.get_instance().nagivate("touristic_panorama_select_chooser");
+			Router.get_instance().navigate("touristic_panorama_select_chooser");
 		});
 	}
 }

@@ -16,17 +16,17 @@ public class touristic_panorama_select_chooser : touristic_base
 	void init_events()
 	{
 		EventManager.get_instance ().add_callback ("on_panorama_finder",(object d)=> {
-			Router.get_instance().nagivate("touristic_panorama_finder");
+			Router.get_instance().navigate("touristic_panorama_finder");
 		});
 		EventManager.get_instance ().add_callback ("on_panorama_finder_native",(object d)=> {
-			Router.get_instance().nagivate("touristic_panorama_finder_native");
+			Router.get_instance().navigate("touristic_panorama_finder_native");
 		});
 		EventManager.get_instance ().add_callback ("on_back",(object d)=> {
 			// With no saved app yet, back goes to the feed instead of the app editor.
 			if(TouristicApp.active.parse_object == null){
-				Router.get_instance ().nagivate ("touristic_feed");
+				Router.get_instance ().navigate ("touristic_feed");
 			}else{
-				Router.get_instance ().nagivate ("touristic_app_edit");
+				Router.get_instance ().navigate ("touristic_app_edit");
 			}
 		});
 	}

@@ -22,7 +22,7 @@ public class touristic_scene_edit : touristic_base
 	{
 		base.on_start ();
 		// Without Parse ready, no UI or events are set up.
-		if (!ParseUtils.get_instance ().is_initailzed ()) {
+		if (!ParseUtils.get_instance ().is_initialized ()) {
 			return;
 		}
 		init_ui ();	
@@ -60,7 +60,7 @@ public class touristic_scene_edit : touristic_base
 	void init_events()
 	{
 		EventManager.get_instance().add_callback("on_back",(object d) => {
-			Router.get_instance().nagivate("touristic_app_edit");
+			Router.get_instance().navigate("touristic_app_edit");
 		});
 		EventManager.get_instance().add_callback("on_root_panorama",(object d) => {
 			// The button is hidden right away to block repeat taps; update_ui shows it again if
@@ -72,13 +72,13 @@ public class touristic_scene_edit : touristic_base
 			});
 		});
 		EventManager.get_instance().add_callback("on_scene_edit_vr",(object d) => {
-			Router.get_instance().nagivate("touristic_scene_edit_vr");
+			Router.get_instance().navigate("touristic_scene_edit_vr");
 		});
 		EventManager.get_instance().add_callback("on_scene_play_vr",(object d) => {
-			Router.get_instance().nagivate("touristic_scene_preview_vr");
+			Router.get_instance().navigate("touristic_scene_preview_vr");
 		});
 		EventManager.get_instance().add_callback("on_scene_vr_back",(object d) => {
-			Router.get_instance().nagivate("touristic_panorama_edit_apply");
+			Router.get_instance().navigate("touristic_panorama_edit_apply");
 		});
 	}
 

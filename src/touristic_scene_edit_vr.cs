@@ -23,7 +23,7 @@ public class touristic_scene_edit_vr : touristic_base {
 		base.on_start ();
 		// Without Parse there is nothing to edit, so no events or UI are set up and the viewer is
 		// not loaded.
-		if (!ParseUtils.get_instance ().is_initailzed ()) {
+		if (!ParseUtils.get_instance ().is_initialized ()) {
 			return;
 		}
 
@@ -41,7 +41,7 @@ public class touristic_scene_edit_vr : touristic_base {
 
 	private void init_events() {
 		EventManager.get_instance().add_callback("on_back", (d) => {
-			Router.get_instance ().nagivate ("touristic_scene_edit");
+			Router.get_instance ().navigate ("touristic_scene_edit");
 		});
 		EventManager.get_instance().add_callback("on_scene_link_add_mode", (d) => {
 			on_scene_link_add_mode ();
@@ -54,9 +54,9 @@ public class touristic_scene_edit_vr : touristic_base {
 			TouristicPanorama to_panorama = (d as GameObject).GetInstance<TouristicPanorama>();		
 			int x = 0;
 			int y = 0;
-			get_foucs_position_in_xy (out x, out y);
+			get_focus_position_in_xy (out x, out y);
 			// The link is placed at the current gaze point, in the 4096-based coordinates from
-			// get_foucs_position_in_xy.
+			// get_focus_position_in_xy.
 			TouristicLink.add (x, y, to_panorama.parse_object);
 			on_scene_link_add_mode_cancel();
 		});
@@ -111,7 +111,7 @@ public class touristic_scene_edit_vr : touristic_base {
 		EventManager.get_instance().add_callback("on_hotspot_add", (d) => {
 			int x = 0;
 			int y = 0;
-			get_foucs_position_in_xy (out x, out y);
+			get_focus_position_in_xy (out x, out y);
 			// The editor opens right after adding and reads TouristicHotspot.active for its text.
 			TouristicHotspot.add (x, y);
 			on_hotspot_edit_mode ();
@@ -170,9 +170,9 @@ public class touristic_scene_edit_vr : touristic_base {
 	/// Converts the head direction to UV and scales it by 4096, truncating. For example, uv (0.5,
 	/// 0.25) gives x 2048 and y 1024.
 	/// </summary>
-	protected void get_foucs_position_in_xy(out int x, out int y) {
+	protected void get_focus_position_in_xy(out int x, out int y) {
 		Quaternion CameraQuaternion = touristic_scene_vr.active.cardboard_head.transform.rotation;
-		float yaw = CameraQuaternion.getYawAdjuested ();
+		float yaw = CameraQuaternion.getYawAdjusted ();
 		float pitch = CameraQuaternion.getPitchAdjusted ();
 		Vector2 uv = CardboardUtils.angle_to_uv (yaw, pitch);				
 		x = (int)(uv.x * 4096f);

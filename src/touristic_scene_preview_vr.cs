@@ -22,7 +22,7 @@ public class touristic_scene_preview_vr : touristic_base {
 			TouristicPanorama.active = TouristicPanorama.instances.Where(p => p.Is (link.to_panorama)).FirstOrDefault();
 			// If the target is not among the loaded panoramas, the press does nothing.
 			if (TouristicPanorama.active != null) {				
-				Router.get_instance().nagivate("touristic_scene_preview_vr");
+				Router.get_instance().navigate("touristic_scene_preview_vr");
 			}
 		});
 
@@ -33,9 +33,9 @@ public class touristic_scene_preview_vr : touristic_base {
 		EventManager.get_instance().add_callback("on_back", (d) => {
 			// An unpublished app goes back to the publish prompt instead of the preview start.
 			if (!TouristicApp.active.is_published ()) {
-				Router.get_instance ().nagivate ("touristic_app_publish_prompt");
+				Router.get_instance ().navigate ("touristic_app_publish_prompt");
 			} else {
-				Router.get_instance ().nagivate ("touristic_app_preview_start");
+				Router.get_instance ().navigate ("touristic_app_preview_start");
 			}
 		});
 	}

@@ -99,7 +99,7 @@ public class touristic_scene_vr : cardboard_base {
 
 	private void on_gui_placement() {
 		if (GUI.Button(new Rect(0, 0, 100, 100), "Eye")) {
-			float yaw = head_object.transform.rotation.getYawAdjuested();
+			float yaw = head_object.transform.rotation.getYawAdjusted();
 			float pitch = head_object.transform.rotation.getPitchAdjusted();
 			Vector2 uv = CardboardUtils.angle_to_uv (yaw, pitch);
 			Debug.Log ("Yaw r: " + head_object.transform.rotation.getYaw() + "Pitch r: " + head_object.transform.rotation.getPitch() + " Yaw: " + yaw + ", Pitch: " + pitch +" UV:" + (uv * 4096f));

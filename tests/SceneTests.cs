@@ -364,7 +364,7 @@ public class SceneTests : AppTest
 		foreach(var xy in new[] { (512, 1365), (1024, 2048), (2275, 2275), (3500, 300), (3900, 3800) }) {
 			var point = CardboardUtils.uv_to_spherical(500f, xy.Item1 / 4096f, xy.Item2 / 4096f);
 			var gaze = Quaternion.LookRotation(point);
-			var uv = CardboardUtils.angle_to_uv(gaze.getYawAdjuested(), gaze.getPitchAdjusted()) * 4096f;
+			var uv = CardboardUtils.angle_to_uv(gaze.getYawAdjusted(), gaze.getPitchAdjusted()) * 4096f;
 			near(xy.Item1, uv.x);
 			near(xy.Item2, uv.y);
 		}

@@ -92,7 +92,7 @@ public class SignInTests : AppTest
 	[Fact]
 	public void login_updates_the_user_and_its_picture_then_goes_home_once()
 	{
-		Router.get_instance().nagivate("touristic_login");
+		Router.get_instance().navigate("touristic_login");
 		wait_level("touristic_home");
 		Assert.Equal("Local User", ParseUser.CurrentUser.Get<string>("name"));
 		Assert.StartsWith("file://", Core.get_instance().storable.get_user().icon_url);
@@ -150,15 +150,15 @@ public class SignInTests : AppTest
 	public void router_pushes_and_loads_goes_back_and_runs_special_routes()
 	{
 		var router = Router.get_instance();
-		router.nagivate("touristic_opening");
-		router.nagivate("touristic_home");
+		router.navigate("touristic_opening");
+		router.navigate("touristic_home");
 		Assert.Equal("touristic_home", Application.loadedLevelName);
 		router.back();
 		Assert.Equal("touristic_opening", Application.loadedLevelName);
 
 		int runs = 0;
 		router.set_special_route("touristic_feedback", () => runs++);
-		router.nagivate("touristic_feedback");
+		router.navigate("touristic_feedback");
 		Assert.Equal(1, runs);
 		Assert.Equal("touristic_opening", Application.loadedLevelName);
 		router.back();
