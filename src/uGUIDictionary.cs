@@ -45,7 +45,7 @@ public class uGUIDictionary {
 			} else if(field.FieldType.Name == "String") {
 				update(key, (string)value);
 			} else if(field.FieldType.Name=="List`1" || (field.FieldType.BaseType != null && field.FieldType.BaseType.Name == "List`1")) {
-				update_dictionary_with_list(field.GetValue(instance), field, key);
+				update_dictionary_with_list(value, field, key);
 			} else if(!tp.IsValueType || field.FieldType != tp) {
 				update_with_instance(value, key);
 			}
